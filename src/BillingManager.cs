@@ -281,7 +281,7 @@ namespace JigsawPuzzlesPro
         msgError = new MessageDialog(MainActivity.Instance, Resource.Style.Dialog_Loading,
           MainActivity.Instance.Resources.GetText(Resource.String.buyWithError),
           MainActivity.Instance.Resources.GetText(Resource.String.buyWithError1),
-          null, null, action);
+          null, null, action, null, null);
         MainActivity.AddToMainView(msgError);
       }
       catch(System.Exception ex)
@@ -332,7 +332,7 @@ namespace JigsawPuzzlesPro
 
       msgError = new MessageDialog(MainActivity.Instance, Resource.Style.Dialog_Loading,
         MainActivity.Instance.Resources.GetText(Resource.String.userCancelled),
-        MainActivity.Instance.Resources.GetText(Resource.String.buyWithError1), null, null, action);
+        MainActivity.Instance.Resources.GetText(Resource.String.buyWithError1), null, null, action, null, null);
 
       MainActivity.AddToMainView(msgError);
     }

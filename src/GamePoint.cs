@@ -1,5 +1,4 @@
 using System;
-using Java.Util;
 
 namespace JigsawPuzzlesPro
 {

@@ -11,7 +11,6 @@ using Android.Graphics;
 using Android;
 using Android.Util;
 using Java.Lang.Reflect;
-using MsgBox;
 
 namespace JigsawPuzzlesPro
 {

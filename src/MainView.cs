@@ -49,6 +49,7 @@ namespace JigsawPuzzlesPro
 			LinearLayout.LayoutParams scrollLayout = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.MatchParent);
 			LayoutParameters = scrollLayout;
 			VerticalScrollBarEnabled = false;
+			SetOnScrollListener(this);
 
 			OpenCategories();
 		}

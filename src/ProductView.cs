@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 
 using Square.Picasso;
-using Xamarin.InAppBilling.Products;
 using Android.Graphics;
 
 namespace JigsawPuzzlesPro

@@ -52,7 +52,7 @@ namespace JigsawPuzzlesPro
         const string statsFile = "/jsstat.bin";
         const string databaseFile = "/jsdatabase.jgw";
         const string tempDatabaseFile = "/tempdatabase.jgw";
-        const string databaseUrl = "https://firebasestorage.googleapis.com/v0/b/YOUR_PROJECT_ID.appspot.com/o/jigsawFileNew.jgw?alt=media&token=YOUR_DOWNLOAD_TOKEN";
+        static readonly string databaseUrl = Environment.GetEnvironmentVariable("JIGSAW_DATABASE_URL") ?? "https://firebasestorage.googleapis.com/v0/b/YOUR_PROJECT_ID.appspot.com/o/jigsawFileNew.jgw?alt=media&token=YOUR_DOWNLOAD_TOKEN";
 
         /// <summary>
         /// Downloads the catalogue on a worker thread and replaces the local database file. Returns

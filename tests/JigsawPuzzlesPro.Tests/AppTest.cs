@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Android.App;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace JigsawPuzzlesPro.Tests
+{
+    /// <summary>
+    /// Starts the app the way the device does, on a fresh data folder, with the catalogue served by the storage
+    /// stand-in; every test is a new process as far as the app's singletons go.
+    /// </summary>
+    public abstract class AppTest
+    {
+        protected static readonly List<string> Printed = new List<string>();
+        protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "jigsaw-test-" + Guid.NewGuid().ToString("N"));
+
+        static AppTest()
+        {
+            Storage.FileHost.Start(Path.Combine(AppContext.BaseDirectory, "files"), 8765);
+            Environment.SetEnvironmentVariable("JIGSAW_DATABASE_URL", "http://127.0.0.1:8765/jigsawFileNew.jgw");
+            DeviceHost.Output = line =>
+            {
+                lock (Printed)
+                {
+                    Printed.Add(line);
+                }
+            };
+        }
+
+        protected void Launch(bool network = true)
+        {
+            foreach (Type type in typeof(MainActivity).Assembly.GetTypes())
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (field.FieldType == type && !field.IsInitOnly && !field.IsLiteral)
+                    {
+                        field.SetValue(null, null);
+                    }
+                }
+            }
+            DeviceHost.NetworkOn = network;
+            DeviceHost.Launch(typeof(MainActivity).Assembly, DataDir);
+        }
+
+        protected static void Do(params string[] commands)
+        {
+            foreach (string command in commands)
+            {
+                DeviceHost.Execute(command);
+            }
+        }
+
+        protected static void WaitFor(Func<bool> condition)
+        {
+            Assert.True(DeviceHost.WaitUntil(condition, 20000), "timed out");
+        }
+
+        /// <summary>The lines printed while the commands ran.</summary>
+        protected static List<string> Output(params string[] commands)
+        {
+            int start;
+            lock (Printed)
+            {
+                start = Printed.Count;
+            }
+            Do(commands);
+            lock (Printed)
+            {
+                return Printed.Skip(start).ToList();
+            }
+        }
+
+        protected static string Screen()
+        {
+            return string.Join("\n", Output("screen"));
+        }
+    }
+}
