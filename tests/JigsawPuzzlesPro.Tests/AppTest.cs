@@ -48,6 +48,18 @@ namespace JigsawPuzzlesPro.Tests
             DeviceHost.Launch(typeof(MainActivity).Assembly, DataDir);
         }
 
+        /// <summary>Launches and waits until the start has shown the menu.</summary>
+        protected void Start()
+        {
+            Launch();
+            WaitFor(() => Find<MenuView>() != null);
+        }
+
+        protected static T Find<T>() where T : Android.Views.View
+        {
+            return MainActivity.Rlayout.Children().OfType<T>().FirstOrDefault();
+        }
+
         protected static void Do(params string[] commands)
         {
             foreach (string command in commands)
@@ -76,9 +88,33 @@ namespace JigsawPuzzlesPro.Tests
             }
         }
 
+        protected static MainView Grid()
+        {
+            return MainActivity.Rlayout.Children().OfType<MainView>().First();
+        }
+
         protected static string Screen()
         {
             return string.Join("\n", Output("screen"));
+        }
+    }
+
+    static class ViewTree
+    {
+        public static IEnumerable<Android.Views.View> Children(this Android.Views.ViewGroup group)
+        {
+            for (int i = 0; i < group.ChildCount; i++)
+            {
+                Android.Views.View child = group.GetChildAt(i);
+                yield return child;
+                if (child is Android.Views.ViewGroup inner)
+                {
+                    foreach (Android.Views.View grandchild in inner.Children())
+                    {
+                        yield return grandchild;
+                    }
+                }
+            }
         }
     }
 }
