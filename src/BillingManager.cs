@@ -119,6 +119,9 @@ namespace JigsawPuzzlesPro
 
         if(fullGame)
           PlayerPrefs.SetInt("fullgame", 1);
+
+        if(!NoAds)
+          AdManager.Instance.Init();
       }
     }
 });

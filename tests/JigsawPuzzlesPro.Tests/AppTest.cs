@@ -93,6 +93,16 @@ namespace JigsawPuzzlesPro.Tests
             return MainActivity.Rlayout.Children().OfType<MainView>().First();
         }
 
+        /// <summary>Looks at the screen until it shows the text.</summary>
+        protected static void WaitForScreen(Func<string, bool> shows)
+        {
+            for (int i = 0; i < 400 && !shows(Screen()); i++)
+            {
+                System.Threading.Thread.Sleep(50);
+            }
+            Assert.True(shows(Screen()), Screen());
+        }
+
         protected static string Screen()
         {
             return string.Join("\n", Output("screen"));

@@ -112,7 +112,7 @@ namespace Android.App
         static View Find(string target)
         {
             List<View> views = Tree(Activity.Window.DecorView).ToList();
-            View byText = views.LastOrDefault(v => v is TextView t && t.Text == target);
+            View byText = views.LastOrDefault(v => v is TextView t && t.Text?.Trim() == target);
             if (byText != null)
             {
                 return byText;
