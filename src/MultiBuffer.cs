@@ -293,7 +293,7 @@ namespace JigsawPuzzlesPro
 				for (int textureId = 0; textureId < textureCount; ++textureId) {
 
 					CreateTextureBuffer (textureId);
-					CreateIndexBuffer (textureId);
+					if (edgesOnly) CreateEdgeIndexBuffer (textureId); else CreateIndexBuffer (textureId);
 					CreateVertexBuffer(textureId);
 
 				}
