@@ -38,12 +38,11 @@ namespace JigsawPuzzlesPro
 			audioButton = new InGameMenuButton(context, Resource.Drawable.inGameMenu_audio, Resource.Drawable.inGameMenu_audioOff, width, width, 3);
 			audioButton.SetToggle(!AudioManager.Instance.audioMuted);
 			changeBackgroundButton = new InGameMenuButton(context, Resource.Drawable.inGameMenu_background, Resource.Drawable.inGameMenu_backgroundOff, width, width, 4);
-			// The last argument picks the click behaviour in InGameMenuButton.OnClick, and it does
-			// not follow stacking order: this button runs case 7 (ShowPreview) and the preview
-			// button runs case 5 (TogglePuzzleBackground).
-			puzzleBackgroundButton = new InGameMenuButton(context, Resource.Drawable.inGameMenu_puzzleBackground, Resource.Drawable.inGameMenu_puzzleBackgroundOff, width, width, 7);
+			// The last argument picks the click behaviour in InGameMenuButton.OnClick: case 5 toggles
+			// the puzzle background and case 7 shows the preview.
+			puzzleBackgroundButton = new InGameMenuButton(context, Resource.Drawable.inGameMenu_puzzleBackground, Resource.Drawable.inGameMenu_puzzleBackgroundOff, width, width, 5);
 			showEdgesButton = new InGameMenuButton(context, Resource.Drawable.inGameMenu_showEdges, Resource.Drawable.inGameMenu_showEdgesOff, width, width, 6);
-			previewButton = new InGameMenuButton(context, Resource.Drawable.inGameMenu_preview, Resource.Drawable.inGameMenu_previewOff, width, width, 5);
+			previewButton = new InGameMenuButton(context, Resource.Drawable.inGameMenu_preview, Resource.Drawable.inGameMenu_previewOff, width, width, 7);
 			// These four toolbar options start out showing their off image, whatever state the
 			// puzzle view is in.
 			changeBackgroundButton.SetToggle(false);

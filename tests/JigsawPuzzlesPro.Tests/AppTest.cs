@@ -34,6 +34,11 @@ namespace JigsawPuzzlesPro.Tests
 
         protected void Launch(bool network = true)
         {
+            if (MainActivity.Rlayout != null)
+            {
+                // The old screen goes away, and with it the GL thread of a puzzle.
+                DeviceHost.Run(() => MainActivity.Rlayout.RemoveAllViews());
+            }
             foreach (Type type in typeof(MainActivity).Assembly.GetTypes())
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))

@@ -32,7 +32,7 @@ namespace JigsawPuzzlesPro.Tests
             Do("tap MenuButtonView 2");
             WaitFor(() => Grid().ChildCount == 6);
             Do("item " + (6 - id));
-            WaitFor(() => Find<ProductView>() != null && Find<Android.Widget.Button>() != null);
+            WaitForScreen(screen => screen.Contains("Button \"Start\""));
             Do("tap Start");
             WaitFor(() => Board.isReady);
         }
@@ -274,6 +274,83 @@ namespace JigsawPuzzlesPro.Tests
             Assert.Equal(1, piece.sprite.zOrder);
             DeviceHost.Run(() => touch.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, new[] { x + 50 }, new[] { y })));
             Assert.Equal(0, piece.sprite.zOrder);
+        }
+
+        [Fact]
+        public void ToolbarHomeRestartAndSoundButtons()
+        {
+            Play(1);
+            Do("tap InGameMenuButton 0", "tap No");
+            Assert.Null(Find<MessageDialog>());
+            Assert.True(Board.isReady);
+
+            Place(Pieces[0, 0], 0, 0);
+            Do("tap InGameMenuButton 1", "tap Yes");
+            WaitFor(() => Board.isReady);
+            Assert.Equal(0f, Progress);
+            Assert.Equal(12, Pieces.Cast<Piece>().Select(p => p.group).Distinct().Count());
+
+            Assert.Contains("music stopped at", Output("tap InGameMenuButton 2").Single());
+            Assert.Equal(0, PlayerPrefs.GetInt("music", 1));
+            Do("tap InGameMenuButton 3");
+            Assert.Equal(0, PlayerPrefs.GetInt("audio", 1));
+            Assert.Empty(Output("drag " + At(Pieces[1, 1].xPos, Pieces[1, 1].yPos) + " " + At(-3, -3)));
+        }
+
+        [Fact]
+        public void TheChosenBoardBackgroundIsKeptForTheNextPuzzle()
+        {
+            Play(1);
+            Do("tap InGameMenuButton 4");
+            WaitFor(() => Find<ButtonSelectionView>() != null && Find<ButtonSelectionView>().ChildCount == 3);
+            Do("tap ImageButton 2");
+            Assert.Null(Find<ButtonSelectionView>());
+            Assert.Equal(2, PlayerPrefs.GetInt("background", 0));
+            Assert.Equal(2, MultiBuffer.Instance.ChangedBackgroundBitmap);
+            Assert.Contains("[inGameMenu_backgroundOff]", Screen());
+
+            Do("tap InGameMenuButton 0", "tap Yes", "tap MenuButtonView 2");
+            WaitFor(() => Grid().ChildCount == 6);
+            Do("item 4");
+            WaitFor(() => Find<Android.Widget.Button>() != null);
+            Do("tap Start");
+            WaitFor(() => Board.isReady && PuzzleGLRenderer.Instance.texturesLoaded);
+            Assert.Equal(2, PlayerPrefs.GetInt("background", 0));
+        }
+
+        [Fact]
+        public void EdgesOnlyHidesExactlyTheInnerPiecesFromPicking()
+        {
+            Play(1);
+            Spread();
+            Do("tap InGameMenuButton 6");
+            Assert.True(MultiBuffer.Instance.edgesOnly);
+            Assert.Equal(new[] { (1, 1), (2, 1) }, Pieces.Cast<Piece>().Where(p => !p.visible).Select(p => (p.x, p.y)).OrderBy(c => c));
+            Piece inner = Pieces[1, 1];
+            int x = inner.xPos;
+            Do("drag " + At(inner.xPos, inner.yPos) + " " + At(0, 0));
+            Assert.Equal(x, inner.xPos);
+
+            Do("tap InGameMenuButton 6");
+            Assert.False(MultiBuffer.Instance.edgesOnly);
+            Place(inner, 0, 0);
+            Assert.Equal(0, inner.xPos);
+        }
+
+        [Fact]
+        public void PuzzleBackgroundAndPreviewButtons()
+        {
+            Play(1);
+            Do("tap InGameMenuButton 5");
+            Assert.True(MultiBuffer.Instance.PuzzleBackground);
+            Do("tap InGameMenuButton 5");
+            Assert.False(MultiBuffer.Instance.PuzzleBackground);
+
+            Do("tap InGameMenuButton 7");
+            WaitForScreen(screen => screen.Contains("PuzzlePreview\n    ImageView [400x300]"));
+            Do("tap PuzzlePreview");
+            Assert.Null(Find<PuzzlePreview>());
+            Assert.Contains("inGameMenu_previewOff", Screen());
         }
     }
 }
