@@ -64,7 +64,7 @@ namespace JigsawPuzzlesPro.Tests
             WaitForScreen(screen => screen.Contains("Button \"Buy 1.99EUR\""));
             BillingStore.NextFlowResult = BillingResponseCode.Ok;
             Do("tap Buy 1.99EUR");
-            WaitFor(() => Find<PuzzleGLSurfaceView>() != null);
+            WaitFor(() => Find<PuzzleGLSurfaceView>() != null && PuzzleManager.Instance.isReady);
             Assert.True(BillingManager.Instance.HasProduct("puzzle_4") || BillingStore.Purchases.Count == 1);
         }
 

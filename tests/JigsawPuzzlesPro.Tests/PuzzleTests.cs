@@ -243,6 +243,7 @@ namespace JigsawPuzzlesPro.Tests
                 Assert.NotNull(Find<GameLoadingView>());
                 Assert.Null(Find<MessageDialog>());
             });
+            WaitFor(() => Board.isReady);
         }
 
         [Fact]
