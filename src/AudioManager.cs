@@ -47,10 +47,13 @@ namespace JigsawPuzzlesPro
         soundPool = new SoundPool(1, Android.Media.Stream.Music, 0);
         Android.Content.Res.AssetFileDescriptor afd = MainActivity.Instance.Assets.OpenFd("pick.mp3");
         pickId = soundPool.Load(afd.FileDescriptor, afd.StartOffset, afd.Length, 1);
+        afd.Close();
         afd = MainActivity.Instance.Assets.OpenFd("success.mp3");
         successId = soundPool.Load(afd.FileDescriptor, afd.StartOffset, afd.Length, 1);
+        afd.Close();
         afd = MainActivity.Instance.Assets.OpenFd("gameCompleted.mp3");
         gameCompletionId = soundPool.Load(afd.FileDescriptor, afd.StartOffset, afd.Length, 1);
+        afd.Close();
 
         if (!musicMuted)
           StartMusic();

@@ -632,8 +632,8 @@ namespace JigsawPuzzlesPro
 			// The background is loaded on the render thread during drawing, where the GL context
 			// is current. ChangeBackground itself only records the request.
 			if (ChangedBackground) {
-				PuzzleGLRenderer.Instance.LoadBackground (ChangedBackgroundId, ChangedBackgroundBitmap,true,true);
 				ChangedBackground = false;
+				PuzzleGLRenderer.Instance.LoadBackground (ChangedBackgroundId, ChangedBackgroundBitmap,true,true);
 			}
 		} 
 		

@@ -12,9 +12,10 @@ namespace JigsawPuzzlesPro
         public override void OnMessageReceived(RemoteMessage message)
         {
             base.OnMessageReceived(message);
-            // GetNotification returns null for data-only messages, so the next line would throw
-            // for them.
+            // GetNotification returns null for data-only messages, which post no notification.
             RemoteMessage.Notification notification = message.GetNotification();
+            if (notification == null)
+                return;
             
             string title = notification.Title;
             string messageBody = notification.Body;

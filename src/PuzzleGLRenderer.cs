@@ -258,7 +258,7 @@ namespace JigsawPuzzlesPro
                 {
                     GLES20.GlGenerateMipmap(GLES20.GlTexture2d);
                     GLES20.GlTexParameteri(GLES20.GlTexture2d, GLES20.GlTextureMinFilter, GLES20.GlLinearMipmapLinear);
-                    GLES20.GlTexParameteri(GLES20.GlTexture2d, GLES20.GlTextureMagFilter, GLES20.GlLinearMipmapLinear);
+                    GLES20.GlTexParameteri(GLES20.GlTexture2d, GLES20.GlTextureMagFilter, GLES20.GlLinear);
                 }
                 else
                 {
@@ -367,7 +367,7 @@ namespace JigsawPuzzlesPro
                 {
                     GLES20.GlGenerateMipmap(GLES20.GlTexture2d);
                     GLES20.GlTexParameteri(GLES20.GlTexture2d, GLES20.GlTextureMinFilter, GLES20.GlLinearMipmapLinear);
-                    GLES20.GlTexParameteri(GLES20.GlTexture2d, GLES20.GlTextureMagFilter, GLES20.GlLinearMipmapLinear);
+                    GLES20.GlTexParameteri(GLES20.GlTexture2d, GLES20.GlTextureMagFilter, GLES20.GlLinear);
                 }
                 else
                 {

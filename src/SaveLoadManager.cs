@@ -31,8 +31,8 @@ namespace JigsawPuzzlesPro
 
         SharpSerializer serializer;
         /// <summary>
-        /// Held only around the per-puzzle write in UpdateSavedPuzzle, so overlapping updates of
-        /// one puzzle file do not interleave.
+        /// Held around every use of the shared serializer, so writes and reads from different
+        /// worker threads do not interleave.
         /// </summary>
         readonly object lockObject = new object();
         private SaveLoadManager()
@@ -126,7 +126,8 @@ namespace JigsawPuzzlesPro
             {
                 await Task.Run(() =>
                 {
-                    serializer.Serialize(finishedPuzzles, MainActivity.Instance.FilesDir + statsFile);
+                    lock (lockObject)
+                        serializer.Serialize(finishedPuzzles, MainActivity.Instance.FilesDir + statsFile);
                 });
             }
             catch (Exception e)
@@ -168,7 +169,8 @@ namespace JigsawPuzzlesPro
             {
                 await Task.Run(() =>
                 {
-                    serializer.Serialize(prefs, MainActivity.Instance.FilesDir + prefsFile);
+                    lock (lockObject)
+                        serializer.Serialize(prefs, MainActivity.Instance.FilesDir + prefsFile);
                 });
             }
             catch (Exception e)
@@ -210,7 +212,8 @@ namespace JigsawPuzzlesPro
             {
                 await Task.Run(() =>
                          {
-                             serializer.Serialize(savedPuzzles, MainActivity.Instance.FilesDir + savedPuzzlesListFile);
+                             lock (lockObject)
+                                serializer.Serialize(savedPuzzles, MainActivity.Instance.FilesDir + savedPuzzlesListFile);
                          });
             }
             catch (Exception e)
@@ -288,9 +291,12 @@ namespace JigsawPuzzlesPro
                 await Task.Run(() =>
                          {    
                              // PuzzleId 42 gives FilesDir + "/jssav42.bin".
-                             serializer.Serialize(sp, MainActivity.Instance.FilesDir + savedPuzzlePrefix + puzzle.PuzzleId.ToString() + ".bin");
-                             PuzzleDatabase.Instance.SavedPuzzles.Add(sp);
-                             serializer.Serialize(PuzzleDatabase.Instance.SavedPuzzles, MainActivity.Instance.FilesDir + savedPuzzlesListFile);
+                             lock (lockObject)
+                             {
+                                serializer.Serialize(sp, MainActivity.Instance.FilesDir + savedPuzzlePrefix + puzzle.PuzzleId.ToString() + ".bin");
+                                PuzzleDatabase.Instance.SavedPuzzles.Add(sp);
+                                serializer.Serialize(PuzzleDatabase.Instance.SavedPuzzles, MainActivity.Instance.FilesDir + savedPuzzlesListFile);
+                             }
                          });
             }
             catch (Exception e)
@@ -466,7 +472,8 @@ namespace JigsawPuzzlesPro
         /// </summary>
         private T DeserializeFile<T>(string filePath)
         {
-            return (T)serializer.Deserialize(filePath);
+            lock (lockObject)
+                return (T)serializer.Deserialize(filePath);
         }
     }
 }

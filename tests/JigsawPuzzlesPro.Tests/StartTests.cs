@@ -122,6 +122,9 @@ namespace JigsawPuzzlesPro.Tests
         {
             Start();
             Assert.Equal("notification 0: Sale | New puzzles today", Output("push Sale|New puzzles today").Single());
+            // A data-only message has no notification part: nothing is posted, and nothing throws.
+            new MyFirebaseListenerService().OnMessageReceived(new Firebase.Messaging.RemoteMessage(null, null));
+            Assert.Empty(Output("push"));
         }
     }
 }

@@ -57,7 +57,7 @@ namespace Android.App
                 case "push":
                     string[] message = rest.Split('|');
                     Type service = AppAssembly.GetTypes().First(t => t.IsSubclassOf(typeof(Firebase.Messaging.FirebaseMessagingService)));
-                    Run(() => ((Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(service)).OnMessageReceived(new Firebase.Messaging.RemoteMessage(message[0], message.Length > 1 ? message[1] : "")));
+                    Run(() => ((Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(service)).OnMessageReceived(rest.Length == 0 ? new Firebase.Messaging.RemoteMessage(null, null) : new Firebase.Messaging.RemoteMessage(message[0], message.Length > 1 ? message[1] : "")));
                     break;
                 case "wait":
                     Thread.Sleep((int)(Number(rest) * 1000));
