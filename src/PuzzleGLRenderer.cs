@@ -303,6 +303,7 @@ namespace JigsawPuzzlesPro
         /// </summary>
         public void LoadTexture(int id, string filePath, bool usingMipmaps, bool isRepeating, int inSampleSize = 1, int alpha = 255, int segmentSize = 1024)
         {
+            BitmapRegionDecoder wholeBitmap = null;
             try
             {
                 BitmapFactory.Options op = new BitmapFactory.Options();
@@ -320,7 +321,7 @@ namespace JigsawPuzzlesPro
                 int xPos = 0;
                 int yPos = 0;
 
-                BitmapRegionDecoder wholeBitmap = BitmapRegionDecoder.NewInstance(filePath, false);
+                wholeBitmap = BitmapRegionDecoder.NewInstance(filePath, false);
                 op = new BitmapFactory.Options();
                 op.InSampleSize = inSampleSize;
 
@@ -388,6 +389,7 @@ namespace JigsawPuzzlesPro
             }
             catch(System.Exception e)
             {
+                wholeBitmap?.Recycle();
                 Reporter.LogError(e);
             }
         }
