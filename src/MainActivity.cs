@@ -154,7 +154,7 @@ namespace JigsawPuzzlesPro
 
             try
             {
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 17)
+                if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.JellyBeanMr1)
                 {
                     display.GetRealMetrics(metrics);
                     screenWidth = metrics.WidthPixels;

@@ -18,7 +18,7 @@ namespace JigsawPuzzlesPro
         public Dictionary<int, Puzzle> Puzzles = new Dictionary<int, Puzzle>();
         public List<SavedPuzzle> SavedPuzzles = new List<SavedPuzzle>();
         public Dictionary<int, string> Backgrounds = new Dictionary<int, string>();
-        public int DefaultBackground = 2131099649;
+        public int DefaultBackground = Resource.Drawable.background;
         /// <summary>
         /// One count per slot, all summed by GetTotalPuzzlesCompleted; this size is also used when
         /// nothing has been saved.

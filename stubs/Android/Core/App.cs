@@ -303,6 +303,7 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
+        JellyBeanMr1 = 17,
         P = 28
     }
 
