@@ -47,7 +47,7 @@ namespace JigsawPuzzlesPro
 
         bannerAd = new AdView(MainActivity.Instance);
         bannerAd.AdSize = AdSize.SmartBanner;
-        RelativeLayout.LayoutParams adParams = new RelativeLayout.LayoutParams((int)ViewGroup.LayoutParams.WrapContent, (int)ViewGroup.LayoutParams.WrapContent);
+        RelativeLayout.LayoutParams adParams = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
         adParams.AddRule(LayoutRules.AlignParentBottom);
         adParams.AddRule(LayoutRules.CenterHorizontal);
         bannerAd.LayoutParameters = adParams;

@@ -355,7 +355,7 @@ namespace JigsawPuzzlesPro
             }
             else
             {
-                AudioManager.Instance.musicMuted = (PlayerPrefs.GetInt("music", 1) == 0) ? true : false;
+                AudioManager.Instance.musicMuted = PlayerPrefs.GetInt("music", 1) == 0;
             }
 
             if (!PlayerPrefs.HasInt("audio"))
@@ -365,7 +365,7 @@ namespace JigsawPuzzlesPro
             }
             else
             {
-                AudioManager.Instance.audioMuted = (PlayerPrefs.GetInt("audio", 1) == 0) ? true : false;
+                AudioManager.Instance.audioMuted = PlayerPrefs.GetInt("audio", 1) == 0;
             }
 
             if (!PlayerPrefs.HasInt("background"))

@@ -103,7 +103,7 @@ namespace JigsawPuzzlesPro
         {
             try
             {
-                if (view.Parent != null && (RelativeLayout)view.Parent == Rlayout)
+                if (view.Parent != null && view.Parent == Rlayout)
                 {
                     Rlayout.RemoveView(view);
                 }

@@ -116,8 +116,7 @@ namespace JigsawPuzzlesPro
         public override int GetHashCode()
         {
             // For example x 2, y 5 gives 2005; it stays distinct only while y is below 1000.
-            int hash = x * 1000 + y;
-            return hash;
+            return x * 1000 + y;
         }
         /// <summary>
         /// A piece not yet in a group never counts as sharing one, even with itself.

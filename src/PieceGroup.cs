@@ -71,12 +71,12 @@ namespace JigsawPuzzlesPro
 
         public override bool Equals(object obj)
         {
-            if (this == null || obj == null || !(obj is PieceGroup))
+            if (obj == null || !(obj is PieceGroup))
             {
                 return false;
             }
             PieceGroup p = obj as PieceGroup;
-            return (p.id == this.id && p.id == this.id);
+            return (p.id == this.id);
         }
 
         public override int GetHashCode()

@@ -167,11 +167,8 @@ namespace JigsawPuzzlesPro
                 //Set the clear color 
                 GLES20.GlClearColor(1.0f, 1.0f, 1.0f, 1.0f);
 
-                int vs_image = 0;
-                int fs_image = 0;
-
-                vs_image = this.loadShader(GLES20.GlVertexShader, Shaders.vs_Image);
-                fs_image = this.loadShader(GLES20.GlFragmentShader, Shaders.fs_Image);
+                int vs_image = this.loadShader(GLES20.GlVertexShader, Shaders.vs_Image);
+                int fs_image = this.loadShader(GLES20.GlFragmentShader, Shaders.fs_Image);
 
                 // The program stays bound for the whole life of the renderer. Render sets its
                 // uniform without rebinding it.

@@ -41,7 +41,7 @@ namespace JigsawPuzzlesPro
             RelativeLayout.LayoutParams textParam = new RelativeLayout.LayoutParams((int)(frame.Width() / 2.0f), (int)frame.Height());
 
             textParam.LeftMargin = (int)(frame.Width() / 2.0f);
-            textParam.TopMargin = (int)(0);
+            textParam.TopMargin = 0;
 
             text.LayoutParameters = textParam;
 

@@ -48,7 +48,7 @@ namespace JigsawPuzzlesPro
 			SetTextColor(Color.Argb(255, 26, 26, 26));
 			// Shifted right by half the side menu width, so it is centred in the area beside the
 			// menu.
-			this.TranslationX = (float)(MainActivity.Instance.screenHeight / 10);
+			this.TranslationX = MainActivity.Instance.screenHeight / 10;
 		}
 
 		/// <summary>
