@@ -102,18 +102,18 @@ namespace JigsawPuzzlesPro
             }
             // Declared before the lambdas so each one can remove its own dialog. It is assigned
             // after they are created.
-            MessageDialog msgHome = null;
+            MessageDialog msgRate = null;
             Action action1 = () =>
             {
-                MainActivity.RemoveFromMainView(msgHome);
+                MainActivity.RemoveFromMainView(msgRate);
             };
             Action action2 = () =>
             {
-                MainActivity.RemoveFromMainView(msgHome);
+                MainActivity.RemoveFromMainView(msgRate);
                 RateApp();
             };
-            msgHome = new MessageDialog(MainActivity.Instance, Resource.Layout.MessagePrefab, MainActivity.Instance.Resources.GetText(Resource.String.rateText), null, MainActivity.Instance.Resources.GetText(Resource.String.cancelText), MainActivity.Instance.Resources.GetText(Resource.String.rateButtonTxt), null, action1, action2);
-            MainActivity.AddToMainView(msgHome);
+            msgRate = new MessageDialog(MainActivity.Instance, Resource.Layout.MessagePrefab, MainActivity.Instance.Resources.GetText(Resource.String.rateText), null, MainActivity.Instance.Resources.GetText(Resource.String.cancelText), MainActivity.Instance.Resources.GetText(Resource.String.rateButtonTxt), null, action1, action2);
+            MainActivity.AddToMainView(msgRate);
             PlayerPrefs.SetInt("rateappshown", PlayerPrefs.GetInt("rateappshown", 0) + 1);
         }
 
@@ -123,18 +123,18 @@ namespace JigsawPuzzlesPro
         /// </summary>
         public void RateAppSettings()
         {
-            MessageDialog msgHome = null;
+            MessageDialog msgRate = null;
             Action action1 = () =>
             {
-                MainActivity.RemoveFromMainView(msgHome);
+                MainActivity.RemoveFromMainView(msgRate);
             };
             Action action2 = () =>
             {
-                MainActivity.RemoveFromMainView(msgHome);
+                MainActivity.RemoveFromMainView(msgRate);
                 RateApp();
             };
-            msgHome = new MessageDialog(MainActivity.Instance, Resource.Layout.MessagePrefab, MainActivity.Instance.Resources.GetText(Resource.String.rateText), null, MainActivity.Instance.Resources.GetText(Resource.String.cancelText), MainActivity.Instance.Resources.GetText(Resource.String.rateButtonTxt), null, action1, action2);
-            MainActivity.AddToMainView(msgHome);
+            msgRate = new MessageDialog(MainActivity.Instance, Resource.Layout.MessagePrefab, MainActivity.Instance.Resources.GetText(Resource.String.rateText), null, MainActivity.Instance.Resources.GetText(Resource.String.cancelText), MainActivity.Instance.Resources.GetText(Resource.String.rateButtonTxt), null, action1, action2);
+            MainActivity.AddToMainView(msgRate);
             PlayerPrefs.SetInt("rateappshown", PlayerPrefs.GetInt("rateappshown", 0) + 1);
         }
 

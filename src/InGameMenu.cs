@@ -55,9 +55,9 @@ namespace JigsawPuzzlesPro
 
 			View line = new View(context);
 			line.SetBackgroundColor(Android.Graphics.Color.Argb(255, 243, 238, 229));
-			LinearLayout.LayoutParams params2 = new LinearLayout.LayoutParams(LayoutParams.MatchParent, 3);
-			params2.SetMargins(0, 0, 0, 0);
-			line.LayoutParameters = params2;
+			LinearLayout.LayoutParams lineParams = new LinearLayout.LayoutParams(LayoutParams.MatchParent, 3);
+			lineParams.SetMargins(0, 0, 0, 0);
+			line.LayoutParameters = lineParams;
 
 			AddView(homeButton);
 			AddView(restartButton);

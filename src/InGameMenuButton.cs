@@ -78,28 +78,28 @@ namespace JigsawPuzzlesPro
 				MessageDialog msgHome = null;
 				// msgHome is captured by reference, so the lambda sees the dialog assigned below
 				// even though it is null here.
-				Action a1 = () =>
+				Action closeHomeDialog = () =>
 				{
 					MainActivity.RemoveFromMainView(msgHome);
 				};
-				Action a2 = () =>
+				Action returnToMenu = () =>
 				{
 					PuzzleManager.Instance.ReturnToMenu();
 				};
-				msgHome = new MessageDialog(MainActivity.Instance, Resource.Layout.messageDialog, MainActivity.Instance.Resources.GetText(Resource.String.GoHome), null, MainActivity.Instance.Resources.GetText(Resource.String.No), MainActivity.Instance.Resources.GetText(Resource.String.Yes), null, a1, a2);
+				msgHome = new MessageDialog(MainActivity.Instance, Resource.Layout.messageDialog, MainActivity.Instance.Resources.GetText(Resource.String.GoHome), null, MainActivity.Instance.Resources.GetText(Resource.String.No), MainActivity.Instance.Resources.GetText(Resource.String.Yes), null, closeHomeDialog, returnToMenu);
 				MainActivity.AddToMainView(msgHome);
 				break;
 			case 1:
 				MessageDialog msgRestart = null;
-				Action a3 = () =>
+				Action closeRestartDialog = () =>
 				{
 					MainActivity.RemoveFromMainView(msgRestart);
 				};
-				Action a4 = () =>
+				Action restartPuzzle = () =>
 				{
 					PuzzleManager.Instance.RestartPuzzle();
 				};
-				msgRestart = new MessageDialog(MainActivity.Instance, Resource.Layout.messageDialog, MainActivity.Instance.Resources.GetText(Resource.String.RestartPuzzle), null, MainActivity.Instance.Resources.GetText(Resource.String.No), MainActivity.Instance.Resources.GetText(Resource.String.Yes), null, a3, a4);
+				msgRestart = new MessageDialog(MainActivity.Instance, Resource.Layout.messageDialog, MainActivity.Instance.Resources.GetText(Resource.String.RestartPuzzle), null, MainActivity.Instance.Resources.GetText(Resource.String.No), MainActivity.Instance.Resources.GetText(Resource.String.Yes), null, closeRestartDialog, restartPuzzle);
 				MainActivity.AddToMainView(msgRestart);
 				break;
 			case 2:

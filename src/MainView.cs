@@ -88,21 +88,21 @@ namespace JigsawPuzzlesPro
 				// Only saved puzzles can be deleted by a long press.
 				if (currentSelection == 3)
 				{
-					MessageDialog msgHome = null;
-					Action a1 = () =>
+					MessageDialog msgDelete = null;
+					Action closeDeleteDialog = () =>
 					{
-						MainActivity.RemoveFromMainView(msgHome);
+						MainActivity.RemoveFromMainView(msgDelete);
 					};
-					Action a2 = async () =>
+					Action deletePuzzle = async () =>
 					{
 						// The grid is rebuilt only after the delete finishes, so it reflects the
 						// shorter list.
 						await PuzzleDatabase.Instance.DeleteSavedPuzzle(e.Position);
-						MainActivity.RemoveFromMainView(msgHome);
+						MainActivity.RemoveFromMainView(msgDelete);
 						OpenMyPuzzles();
 					};
-					msgHome = new MessageDialog(MainActivity.Instance, Resource.Layout.messageDialog, MainActivity.Instance.Resources.GetText(Resource.String.DeletePuzzle), null, MainActivity.Instance.Resources.GetText(Resource.String.No), MainActivity.Instance.Resources.GetText(Resource.String.Yes), null, a1, a2);
-					MainActivity.AddToMainView(msgHome);
+					msgDelete = new MessageDialog(MainActivity.Instance, Resource.Layout.messageDialog, MainActivity.Instance.Resources.GetText(Resource.String.DeletePuzzle), null, MainActivity.Instance.Resources.GetText(Resource.String.No), MainActivity.Instance.Resources.GetText(Resource.String.Yes), null, closeDeleteDialog, deletePuzzle);
+					MainActivity.AddToMainView(msgDelete);
 				}
 			}
 			catch (Exception ex)

@@ -43,8 +43,8 @@ namespace JigsawPuzzlesPro
 
             // The renderer gets the same width and height as the layout, because its viewport and
             // matrix are built from these values.
-            PuzzleGLRenderer wallpaperRenderer = new PuzzleGLRenderer(context, (int)(MainActivity.Instance.screenWidth - (MainActivity.Instance.screenHeight - shift) * 0.1f), MainActivity.Instance.screenHeight - shift);
-            this.SetRenderer(wallpaperRenderer);
+            PuzzleGLRenderer puzzleRenderer = new PuzzleGLRenderer(context, (int)(MainActivity.Instance.screenWidth - (MainActivity.Instance.screenHeight - shift) * 0.1f), MainActivity.Instance.screenHeight - shift);
+            this.SetRenderer(puzzleRenderer);
             // Frames are only drawn when something requests a render, so changes to the board must
             // trigger one.
             RenderMode = Rendermode.WhenDirty;

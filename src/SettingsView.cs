@@ -47,7 +47,7 @@ namespace JigsawPuzzlesPro
             // The row splits width minus six gaps as 384 units for each of two toggles and 543 for
             // each of three buy buttons: 2*384 + 3*543 = 2397 of 2400.
             float btnBuyWidth = (w - 6 * space) * 543.0f / 2400.0f;
-            float btnContorllerWidth = (w - 6 * space) * 384.0f / 2400.0f;
+            float btnControllerWidth = (w - 6 * space) * 384.0f / 2400.0f;
 
 
             musicButton = new SettingsCustomButton(() =>
@@ -65,7 +65,7 @@ namespace JigsawPuzzlesPro
          Resource.Drawable.settings_bt_music_on,
          Resource.Drawable.settings_bt_music_off,
          PlayerPrefs.GetInt("music", 1) == 1,
-             new RectF(x + space, space, x + space + btnContorllerWidth, rTopHeight - 2 * space), context);
+             new RectF(x + space, space, x + space + btnControllerWidth, rTopHeight - 2 * space), context);
 
             audioButton = new SettingsCustomButton(() =>
             {
@@ -81,7 +81,7 @@ namespace JigsawPuzzlesPro
             Resource.Drawable.settings_bt_audio_on,
             Resource.Drawable.settings_bt_audio_off,
             PlayerPrefs.GetInt("audio", 1) == 1,
-            new RectF(x + 2 * space + btnContorllerWidth, space, x + 2 * space + 2 * btnContorllerWidth, rTopHeight - 2 * space), context);
+            new RectF(x + 2 * space + btnControllerWidth, space, x + 2 * space + 2 * btnControllerWidth, rTopHeight - 2 * space), context);
 
 
             rateUsButton = new SettingsCustomButton(() =>
@@ -91,7 +91,7 @@ namespace JigsawPuzzlesPro
           Resource.Drawable.settings_rate_us,
           Resource.Drawable.settings_rate_us,
           true,
-              new RectF(x + 3 * space + 2 * btnContorllerWidth, space, x + 3 * space + 2 * btnContorllerWidth + btnBuyWidth, rTopHeight - 2 * space), context);
+              new RectF(x + 3 * space + 2 * btnControllerWidth, space, x + 3 * space + 2 * btnControllerWidth + btnBuyWidth, rTopHeight - 2 * space), context);
 
             buyNoAds = new SettingsCustomButton(() =>
             {
@@ -100,7 +100,7 @@ namespace JigsawPuzzlesPro
               Resource.Drawable.settings_no_ads,
               Resource.Drawable.settings_no_ads,
               true,
-                  new RectF(x + 4 * space + 2 * btnContorllerWidth + btnBuyWidth, space, x + 4 * space + 2 * btnContorllerWidth + 2 * btnBuyWidth, rTopHeight - 2 * space), context);
+                  new RectF(x + 4 * space + 2 * btnControllerWidth + btnBuyWidth, space, x + 4 * space + 2 * btnControllerWidth + 2 * btnBuyWidth, rTopHeight - 2 * space), context);
 
             buyFullGame = new SettingsCustomButton(() =>
             {
@@ -110,7 +110,7 @@ namespace JigsawPuzzlesPro
                   Resource.Drawable.settings_full_game,
                   true,
 
-                  new RectF(x + 5 * space + 2 * btnContorllerWidth + 2 * btnBuyWidth, space, x + 5 * space + 2 * btnContorllerWidth + 3 * btnBuyWidth, rTopHeight - 2 * space), context);
+                  new RectF(x + 5 * space + 2 * btnControllerWidth + 2 * btnBuyWidth, space, x + 5 * space + 2 * btnControllerWidth + 3 * btnBuyWidth, rTopHeight - 2 * space), context);
 
             AddView(musicButton);
             AddView(audioButton);
