@@ -286,8 +286,6 @@ namespace JigsawPuzzlesPro
 
 				int textureCoords = GLES20.GlGetAttribLocation (Shaders.sp_Image, "a_texCoord");
 				int vertexPosition = GLES20.GlGetAttribLocation (Shaders.sp_Image, "vPosition");
-				int mSamplerLoc = GLES20.GlGetUniformLocation (Shaders.sp_Image, "s_texture");
-				int depthPos = GLES20.GlGetUniformLocation (Shaders.sp_Image, "depthPass");
 
 				// Read the data in
 				for (int textureId = 0; textureId < textureCount; ++textureId) {
